@@ -188,7 +188,7 @@ public class ScanManager : MonoBehaviour {
 
                 string PhotoPath = Path.Combine(Application.persistentDataPath, "Photo" + System.DateTime.Now.Ticks + ".png");
 
-                using (FileStream sw = File.Open(PhotoPath, FileMode.Create))
+                FileStream sw = File.Open(PhotoPath, FileMode.Create);
                 {
                     sw.BeginWrite(data, 0, data.Length, new System.AsyncCallback(endWriter), sw); //延时写入文件	
                 }

@@ -157,7 +157,7 @@ public class ShareRECManager : MonoBehaviour {
         data = PhotoTexture.EncodeToPNG();
         PhotoTexture = null;
         string PhotoPath = Path.Combine(Application.persistentDataPath, "VideoPhoto"+NowTick+".png");
-        using (FileStream file = File.Open(PhotoPath, FileMode.Create))
+        FileStream file = File.Open(PhotoPath, FileMode.Create);
         {
             file.BeginWrite(data, 0, data.Length, endWriter, file);
         }
