@@ -70,7 +70,7 @@ public class RuleTests : Game
     public void Presses_while_recording_only_sound_the_cue()
     {
         Scan();
-        string printed = Play("click ShareRECManager StartREC", "wait 5", "click ShareRECManager StartREC", "wait 13");
+        string printed = Play("click ShareRECManager StartREC", "wait 5", "click ShareRECManager StartREC", "wait 18");
         Assert.Equal(2, printed.Split("[sound] ShareRECManager.Objs[4](Clone)").Length - 1);
         Assert.Single(PlayerPrefs.GetString("VideoList").Split('|', StringSplitOptions.RemoveEmptyEntries));
     }
