@@ -408,9 +408,18 @@ namespace UnityEngine
                 {
                     path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in");
                 }
-                return Directory.CreateDirectory(path).FullName;
+                path = Path.GetFullPath(path);
+                // PlayerPrefs ask for it every frame: the folder is made once, not each time.
+                if (path != made)
+                {
+                    Directory.CreateDirectory(path);
+                    made = path;
+                }
+                return path;
             }
         }
+
+        static string made;
 
         public static void Quit()
         {
