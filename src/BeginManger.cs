@@ -54,6 +54,7 @@ public class BeginManger : MonoBehaviour
 	{
 		GameObject obj = Instantiate (Objs[15]) as GameObject;
 		obj.GetComponent<AudioSource> ().Play ();
+		DontDestroyOnLoad (obj);
 		Destroy (obj, 4);
 		SceneManager.LoadScene ("Loading");
 	}

@@ -28,6 +28,9 @@ public class ImageTargetManager : MonoBehaviour
 	//证明是否移动过来了
 	private bool IsMove;
 
+	//上一次生成的兔子模型
+	private GameObject Model;
+
 	//兔子位置缩放值
 	private Vector3 RabbitPosition = new Vector3( 0,-1.0f,0);
 	public float sc=0.02f;
@@ -73,7 +76,12 @@ public class ImageTargetManager : MonoBehaviour
 			Objs[0].transform.localPosition = RabbitPosition;
 			Objs [0].transform.localScale = new Vector3 (sc, sc, sc);
 			Objs [0].transform.DOLocalMoveY (0f, 1.2f);
+			if (Model != null)
+			{
+				Destroy (Model);
+			}
 			GameObject obj = Instantiate(Objs[1]) as GameObject;
+			Model = obj;
 			obj.transform.parent = this.transform;
 			obj.transform.localPosition = new Vector3(0,0,-0.4f);
 		}

@@ -174,6 +174,7 @@ public class ScanManager : MonoBehaviour {
         NeedObjs[42].SetActive(false);
 
         yield return new WaitForSeconds(0.2f);
+        yield return new WaitForEndOfFrame();
 
         Texture2D PhotoTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
         PhotoTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);  //照片范围
@@ -182,7 +183,7 @@ public class ScanManager : MonoBehaviour {
 
 
             byte[] data = PhotoTexture.EncodeToPNG();
-            PhotoTexture = null;
+            Destroy(PhotoTexture);
 
             {
 
@@ -277,6 +278,7 @@ public class ScanManager : MonoBehaviour {
 
         if (IsDeletePhoto)
         {
+            File.Delete(Photos[PhotoNowChoose]);
             if (Photos.Length == 1)
             {
                 PlayerPrefs.SetString(string.Empty,Str);
@@ -348,14 +350,19 @@ public class ScanManager : MonoBehaviour {
     
     Texture ReadPiture(string imagePath)
     {
-        WWW www = new WWW("file:///" + imagePath);
-        if (www!=null)
+        using (WWW www = new WWW("file:///" + imagePath))
+        {
+        while (!www.isDone)
+        {
+        }
+        if (string.IsNullOrEmpty(www.error))
         {
         return www.texture;
         }
         else
         {
             return NeedTexs[0]; //默认图案
+        }
         }
     }
 
@@ -797,6 +804,7 @@ public class ScanManager : MonoBehaviour {
         ClickSound();
         NeedObjs[18].SetActive(true);
         NeedObjs[19].SetActive(false);
+        CantOne = IsChinses ? 2 : 1;
 
         for (int i = 0; i < NeedSources.Length; i++)
         {

@@ -147,15 +147,15 @@ public class ShareRECManager : MonoBehaviour {
     }
     IEnumerator PhGr()
     {
-        yield return new WaitForEndOfFrame();
         yield return new WaitForSeconds(0.2f);
+        yield return new WaitForEndOfFrame();
         // Reads the whole screen into a PNG named VideoPhoto plus NowTick in persistentDataPath.
         Texture2D PhotoTexture = new Texture2D(Screen.width,Screen.height,TextureFormat.ARGB32,false);
         PhotoTexture.ReadPixels(new Rect(0,0,Screen.width,Screen.height),0,0);
         PhotoTexture.Apply();
         byte[] data;
         data = PhotoTexture.EncodeToPNG();
-        PhotoTexture = null;
+        Destroy(PhotoTexture);
         string PhotoPath = Path.Combine(Application.persistentDataPath, "VideoPhoto"+NowTick+".png");
         FileStream file = File.Open(PhotoPath, FileMode.Create);
         {

@@ -537,9 +537,14 @@ namespace UnityEngine
             pixels = new byte[width * height * 4];
         }
 
-        // No renderer: the screen is blank, opaque black.
+        // No renderer: the screen is blank, opaque black, and can be read only once the frame is drawn.
         public void ReadPixels(Rect source, int destX, int destY)
         {
+            if (!PlayerLoop.drawn)
+            {
+                Console.WriteLine("[error] ReadPixels outside the drawn frame reads no screen");
+                return;
+            }
             for (int i = 3; i < pixels.Length; i += 4)
             {
                 pixels[i] = 255;
@@ -562,13 +567,22 @@ namespace UnityEngine
     {
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly string url;
+        string path => url.Substring(url.IndexOf("://") + 3);
 
         public WWW(string url)
         {
             this.url = url;
+        }
+
+        // A file is read at once.
+        public bool isDone => true;
+        public string error => File.Exists(path) ? null : "Cannot open " + path;
+
+        public void Dispose()
+        {
         }
 
         // Reads a file:// address and decodes the PNG; null when there is no such file.
@@ -576,7 +590,6 @@ namespace UnityEngine
         {
             get
             {
-                string path = url.Substring(url.IndexOf("://") + 3);
                 if (!File.Exists(path))
                 {
                     return null;
@@ -643,6 +656,7 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time => frameCount * deltaTime;
         public static bool quit;
+        internal static bool drawn;
 
         internal class Routine
         {
@@ -702,10 +716,12 @@ namespace UnityEngine
             DG.Tweening.DOTween.Update(deltaTime);
             Each(scripts, "LateUpdate");
             Each(scripts, "OnGUI");
+            drawn = true;
             foreach (Routine routine in routines.Where(r => r.endOfFrame).ToArray())
             {
                 Resume(routine);
             }
+            drawn = false;
             foreach (var destroy in destroys.Where(d => Due(d.at)).ToArray())
             {
                 destroys.Remove(destroy);
@@ -802,7 +818,11 @@ namespace UnityEngine
                 component.gameObject.components.Remove(component);
                 return;
             }
-            GameObject g = (GameObject)obj;
+            if (!(obj is GameObject g))
+            {
+                obj.destroyed = true;
+                return;
+            }
             foreach (Transform child in g.transform.children.ToArray())
             {
                 DestroyNow(child.gameObject);

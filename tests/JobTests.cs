@@ -113,7 +113,7 @@ public class JobTests : Game
         Assert.Contains("[sound] NeedSources[3](Clone)", Play("click ScanManager PhotoGraph", "wait 0.1"));
         Assert.False(scan.NeedObjs[2].activeSelf);
         Assert.True(scan.NeedObjs[26].activeSelf);
-        Play("wait 0.4");
+        Assert.DoesNotContain("[error]", Play("wait 0.4"));
         Written();
         Assert.True(scan.NeedObjs[2].activeSelf);
         Assert.False(scan.NeedObjs[26].activeSelf);
@@ -137,6 +137,9 @@ public class JobTests : Game
         Assert.True(scan.NeedObjs[8].activeSelf);
         Assert.False(scan.NeedObjs[9].activeSelf);
         Assert.Contains(album[0], Play("click ScanManager PhotoPrevious", "click ScanManager PhotoShare"));
+        File.Delete(album[1]);
+        Play("click ScanManager PhotoNext");
+        Assert.Same(scan.NeedTexs[0], scan.NeedObjs[0].GetComponent<RawImage>().texture);
         Play("click ScanManager ClosePhoto", "key C", "click ScanManager ShowPhoto");
         Assert.Same(scan.NeedTexs[0], scan.NeedObjs[0].GetComponent<RawImage>().texture);
     }
@@ -168,7 +171,7 @@ public class JobTests : Game
         Scan();
         Assert.Contains("[sound] ShareRECManager.Objs[4](Clone)", Play("click ShareRECManager StartREC", "wait 0.1"));
         Assert.Equal("15", Find<Text>("CountDown").text);
-        Play("wait 17.5");
+        Assert.DoesNotContain("[error]", Play("wait 17.5"));
         string id = PlayerPrefs.GetString("VideoList").TrimEnd('|');
         Assert.Equal("0", Find<Text>("CountDown").text);
         Assert.True(File.Exists(PlayerPrefs.GetString("VideoAlbum" + id)));

@@ -37,6 +37,8 @@ public class RuleTests : Game
     public void Sound_back_on_keeps_the_other_languages_voice_off()
     {
         ScanManager scan = Scan();
+        Play("click ScanManager NoSound", "click ScanManager HaveSound");
+        Assert.Equal((1f, 0f), (scan.NeedSources[1].volume, scan.NeedSources[2].volume));
         Play("click ScanManager NoSound", "click ScanManager LanguageToEnglish");
         Assert.Equal(0f, scan.NeedSources[2].volume);
         Play("click ScanManager HaveSound");
