@@ -479,7 +479,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set(Prefs.ints, key, value);
         public static string GetString(string key, string defaultValue = "") => Prefs.strings.TryGetValue(key, out string value) ? value : defaultValue;
         public static void SetString(string key, string value) => Set(Prefs.strings, key, value);
-        public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || store.strings.ContainsKey(key);
+        public static bool HasKey(string key) => Prefs.ints.ContainsKey(key) || Prefs.strings.ContainsKey(key);
     }
 
     public static class Debug
@@ -590,7 +590,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!File.Exists(path))
+                if (error != null)
                 {
                     return null;
                 }
