@@ -179,29 +179,18 @@ public class ScanManager : MonoBehaviour {
         Texture2D PhotoTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
         PhotoTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);  //照片范围
         PhotoTexture.Apply();
-        {
 
+        byte[] data = PhotoTexture.EncodeToPNG();
+        Destroy(PhotoTexture);
 
-            byte[] data = PhotoTexture.EncodeToPNG();
-            Destroy(PhotoTexture);
+        string PhotoPath = Path.Combine(Application.persistentDataPath, "Photo" + System.DateTime.Now.Ticks + ".png");
 
-            {
+        FileStream sw = File.Open(PhotoPath, FileMode.Create);
+        sw.BeginWrite(data, 0, data.Length, new System.AsyncCallback(endWriter), sw); //延时写入文件	
 
-                string PhotoPath = Path.Combine(Application.persistentDataPath, "Photo" + System.DateTime.Now.Ticks + ".png");
+        PlayerPrefs.SetString("PhotoAlbum", PhotoPath+"|" + PlayerPrefs.GetString("PhotoAlbum", string.Empty));
 
-                FileStream sw = File.Open(PhotoPath, FileMode.Create);
-                {
-                    sw.BeginWrite(data, 0, data.Length, new System.AsyncCallback(endWriter), sw); //延时写入文件	
-                }
-
-
-                PlayerPrefs.SetString("PhotoAlbum", PhotoPath+"|" + PlayerPrefs.GetString("PhotoAlbum", string.Empty));
-
-                yield return new WaitForSeconds(0.2f);
-
-
-            }
-        }
+        yield return new WaitForSeconds(0.2f);
 
         //隐藏显示
         NeedObjs[2].SetActive(true);  ///2 -7
@@ -327,8 +316,8 @@ public class ScanManager : MonoBehaviour {
             ShowVideo();
         }
 
-                StartCoroutine( D() );
-                StartCoroutine( N() );
+        StartCoroutine( D() );
+        StartCoroutine( N() );
     }
 
 
@@ -352,17 +341,17 @@ public class ScanManager : MonoBehaviour {
     {
         using (WWW www = new WWW("file:///" + imagePath))
         {
-        while (!www.isDone)
-        {
-        }
-        if (string.IsNullOrEmpty(www.error))
-        {
-        return www.texture;
-        }
-        else
-        {
-            return NeedTexs[0]; //默认图案
-        }
+            while (!www.isDone)
+            {
+            }
+            if (string.IsNullOrEmpty(www.error))
+            {
+                return www.texture;
+            }
+            else
+            {
+                return NeedTexs[0]; //默认图案
+            }
         }
     }
 

@@ -158,9 +158,7 @@ public class ShareRECManager : MonoBehaviour {
         Destroy(PhotoTexture);
         string PhotoPath = Path.Combine(Application.persistentDataPath, "VideoPhoto"+NowTick+".png");
         FileStream file = File.Open(PhotoPath, FileMode.Create);
-        {
-            file.BeginWrite(data, 0, data.Length, endWriter, file);
-        }
+        file.BeginWrite(data, 0, data.Length, endWriter, file);
         PlayerPrefs.SetString("VideoPhotoAlbum"+NowTick, PhotoPath);
 
     }
