@@ -18,7 +18,7 @@ public class BeginManger : MonoBehaviour
 	void Start () 
 	{
 		//铺满层
-		((RectTransform)Objs [0].GetComponent<RectTransform>()).localScale = Vector3.one * (float)Screen.width / 540f;
+		Objs [0].GetComponent<RectTransform>().localScale = Vector3.one * Screen.width / 540f;
 
 		//兔子
 		Objs[1].transform.localPosition = new Vector3 (-850, 208.2f, 0);
@@ -52,7 +52,7 @@ public class BeginManger : MonoBehaviour
 
 	public void Begin()
 	{
-		GameObject obj = Instantiate (Objs[15]) as GameObject;
+		GameObject obj = Instantiate (Objs[15]);
 		obj.GetComponent<AudioSource> ().Play ();
 		DontDestroyOnLoad (obj);
 		Destroy (obj, 4);
@@ -67,7 +67,7 @@ public class BeginManger : MonoBehaviour
 	{
 		// With integer bounds the upper value is excluded, so only Objs 9 to 13 are used as
 		// balloon templates.
-		GameObject obj = Instantiate(Objs[Random.Range(9, 14)]) as GameObject;
+		GameObject obj = Instantiate(Objs[Random.Range(9, 14)]);
 		obj.SetActive (true);
 		obj.transform.parent = Objs [8].transform;
 		float sc = Random.Range (0.2f, 1f);

@@ -80,7 +80,7 @@ public class ImageTargetManager : MonoBehaviour
 			{
 				Destroy (Model);
 			}
-			GameObject obj = Instantiate(Objs[1]) as GameObject;
+			GameObject obj = Instantiate(Objs[1]);
 			Model = obj;
 			obj.transform.parent = this.transform;
 			obj.transform.localPosition = new Vector3(0,0,-0.4f);

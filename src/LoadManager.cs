@@ -20,7 +20,7 @@ public class LoadManager : MonoBehaviour
 
 	void Start ()
 	{
-		((RectTransform)Objs[1].GetComponent<RectTransform>()).localScale = Vector3.one * (Screen.width / 960f);
+		Objs[1].GetComponent<RectTransform>().localScale = Vector3.one * (Screen.width / 960f);
 
 		//设置贴士
 		Objs [4].GetComponent<Text> ().text = Tips[Random.Range(0, Tips.Length)];

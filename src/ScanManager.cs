@@ -186,7 +186,7 @@ public class ScanManager : MonoBehaviour {
         string PhotoPath = Path.Combine(Application.persistentDataPath, "Photo" + System.DateTime.Now.Ticks + ".png");
 
         FileStream sw = File.Open(PhotoPath, FileMode.Create);
-        sw.BeginWrite(data, 0, data.Length, new System.AsyncCallback(endWriter), sw); //延时写入文件	
+        sw.BeginWrite(data, 0, data.Length, endWriter, sw); //延时写入文件	
 
         PlayerPrefs.SetString("PhotoAlbum", PhotoPath+"|" + PlayerPrefs.GetString("PhotoAlbum", string.Empty));
 
@@ -367,7 +367,7 @@ public class ScanManager : MonoBehaviour {
                 {
                     PhotoNowChoose--;
 
-                    NeedObjs[8].SetActive(PhotoNowChoose == 0 ? false : true);
+                    NeedObjs[8].SetActive(PhotoNowChoose != 0);
                     NeedObjs[9].SetActive(true);
 
                     NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(Photos[PhotoNowChoose]);
@@ -383,7 +383,7 @@ public class ScanManager : MonoBehaviour {
                 {
                     VideoNowChoose--;
 
-                    NeedObjs[8].SetActive(VideoNowChoose == 0 ? false : true);
+                    NeedObjs[8].SetActive(VideoNowChoose != 0);
                     NeedObjs[9].SetActive(true);
 
                     NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture( PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose] ));
@@ -407,7 +407,7 @@ public class ScanManager : MonoBehaviour {
                     PhotoNowChoose++;
 
                     NeedObjs[8].SetActive(true);
-                    NeedObjs[9].SetActive(PhotoNowChoose == PhotoCount - 1 ? false : true);
+                    NeedObjs[9].SetActive(PhotoNowChoose != PhotoCount - 1);
 
                     NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(Photos[PhotoNowChoose]);
                     PhotoNowChoosePath = Photos[PhotoNowChoose];
@@ -423,7 +423,7 @@ public class ScanManager : MonoBehaviour {
                     VideoNowChoose++;
 
                     NeedObjs[8].SetActive(true);
-                    NeedObjs[9].SetActive(VideoNowChoose == VideoCount - 1 ? false : true);
+                    NeedObjs[9].SetActive(VideoNowChoose != VideoCount - 1);
 
                     NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose]));
                 }
@@ -689,13 +689,13 @@ public class ScanManager : MonoBehaviour {
         NeedObjs[22].SetActive(false);  //关闭滑动条
 
         NeedObjs[15].SetActive(true);  //显示模式
-        NeedObjs[16].SetActive(PlayerPrefs.GetInt("Language",0)==0?true:false);  //中
-        NeedObjs[17].SetActive(PlayerPrefs.GetInt("Language", 0) == 1?true:false);  //英
-        IsChinses = PlayerPrefs.GetInt("Language", 0) == 0?true:false;
+        NeedObjs[16].SetActive(PlayerPrefs.GetInt("Language",0)==0);  //中
+        NeedObjs[17].SetActive(PlayerPrefs.GetInt("Language", 0) == 1);  //英
+        IsChinses = PlayerPrefs.GetInt("Language", 0) == 0;
 
-        NeedObjs[18].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 0?true:false);  //开
-        NeedObjs[19].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 1?true:false);  //关
-        VolumeOne = PlayerPrefs.GetInt("VoiceSize", 0) == 0 ? true : false;
+        NeedObjs[18].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 0);  //开
+        NeedObjs[19].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 1);  //关
+        VolumeOne = PlayerPrefs.GetInt("VoiceSize", 0) == 0;
 
         if (VolumeOne)
         {

@@ -153,8 +153,7 @@ public class ShareRECManager : MonoBehaviour {
         Texture2D PhotoTexture = new Texture2D(Screen.width,Screen.height,TextureFormat.ARGB32,false);
         PhotoTexture.ReadPixels(new Rect(0,0,Screen.width,Screen.height),0,0);
         PhotoTexture.Apply();
-        byte[] data;
-        data = PhotoTexture.EncodeToPNG();
+        byte[] data = PhotoTexture.EncodeToPNG();
         Destroy(PhotoTexture);
         string PhotoPath = Path.Combine(Application.persistentDataPath, "VideoPhoto"+NowTick+".png");
         FileStream file = File.Open(PhotoPath, FileMode.Create);
