@@ -1,6 +1,6 @@
 /*
  * Reacts to a tracked picture being found or lost; Logo targets do nothing. For Bird, WhenFound
- * clears the previously active target through the shared ScanManager.instance slot, shows the
+ * clears the previously active target through the shared ScanManager.ActiveTarget slot, shows the
  * rabbit and the caption, and plays a sound. It also schedules WhenLost after 1.25 seconds and two
  * more sounds after 3.9 seconds. WhenLost moves the rabbit under Objs 3. ClearModel puts it back
  * and stops every sound, but only while IsMove is false.
@@ -51,14 +51,14 @@ public class ImageTargetManager : MonoBehaviour
 	{
 		if (_TargetName == TargetName.Bird) 
 		{
-			if (ScanManager.instance != null) 
+			if (ScanManager.ActiveTarget != null) 
 			{
 				// Resetting IsMove first lets the previous target's rabbit be cleared even after
 				// it was moved.
-				ScanManager.instance.IsMove = false;
-				ScanManager.instance.ClearModel ();
+				ScanManager.ActiveTarget.IsMove = false;
+				ScanManager.ActiveTarget.ClearModel ();
 			}
-			ScanManager.instance = this;
+			ScanManager.ActiveTarget = this;
 
 			ClearModel ();
 

@@ -10,7 +10,7 @@ using UnityEngine.Events;
 //主摄像机下添加
 public class ScanManager : MonoBehaviour {
 
-    public static ImageTargetManager instance;
+    public static ImageTargetManager ActiveTarget;
     public ShareSDK ssdk;
     public GameObject[] NeedObjs;
     public Texture [] NeedTexs;
@@ -39,11 +39,11 @@ public class ScanManager : MonoBehaviour {
 
     private bool FirstSound=true;
 
-    private int CantOne=-1; //0: 面   1  Kana  2 ENglish
+    private int MutedVoice=-1; //0: 面   1  Kana  2 ENglish
 
     private bool VolumeOne=true;  //true 声音开
 
-    private bool IsChinses=true;  //true中文
+    private bool IsChinese=true;  //true中文
 
     private bool CanCloseYD=true;
 
@@ -56,7 +56,7 @@ public class ScanManager : MonoBehaviour {
     public GameObject[] YDButtons;
 
     void Start () {
-        Instance ();
+        Init ();
         if (PlayerPrefs.HasKey("第一次"))
         {
             NeedObjs[51].SetActive(false);
@@ -67,7 +67,7 @@ public class ScanManager : MonoBehaviour {
         }
     }
 
-    private void Instance()
+    private void Init()
     {
         ssdk = gameObject.GetComponent<ShareSDK>();
 
@@ -250,7 +250,7 @@ public class ScanManager : MonoBehaviour {
 
             PhotoNowChoose = 0;
 
-            NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture (Photos [PhotoNowChoose]);
+            NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture (Photos [PhotoNowChoose]);
             PhotoNowChoosePath = Photos [PhotoNowChoose];
 
             NeedObjs[8].SetActive(false);
@@ -337,7 +337,7 @@ public class ScanManager : MonoBehaviour {
         PhotoNowChoosePath = string.Empty;
     }
     
-    Texture ReadPiture(string imagePath)
+    Texture ReadPicture(string imagePath)
     {
         using (WWW www = new WWW("file:///" + imagePath))
         {
@@ -370,7 +370,7 @@ public class ScanManager : MonoBehaviour {
                     NeedObjs[8].SetActive(PhotoNowChoose != 0);
                     NeedObjs[9].SetActive(true);
 
-                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(Photos[PhotoNowChoose]);
+                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture(Photos[PhotoNowChoose]);
                     PhotoNowChoosePath = Photos[PhotoNowChoose];
                 }
             }
@@ -386,7 +386,7 @@ public class ScanManager : MonoBehaviour {
                     NeedObjs[8].SetActive(VideoNowChoose != 0);
                     NeedObjs[9].SetActive(true);
 
-                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture( PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose] ));
+                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture( PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose] ));
                 }
             }
         }
@@ -409,7 +409,7 @@ public class ScanManager : MonoBehaviour {
                     NeedObjs[8].SetActive(true);
                     NeedObjs[9].SetActive(PhotoNowChoose != PhotoCount - 1);
 
-                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(Photos[PhotoNowChoose]);
+                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture(Photos[PhotoNowChoose]);
                     PhotoNowChoosePath = Photos[PhotoNowChoose];
                 }
             }
@@ -425,7 +425,7 @@ public class ScanManager : MonoBehaviour {
                     NeedObjs[8].SetActive(true);
                     NeedObjs[9].SetActive(VideoNowChoose != VideoCount - 1);
 
-                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose]));
+                    NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture(PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose]));
                 }
             }
         }
@@ -492,7 +492,7 @@ public class ScanManager : MonoBehaviour {
 
             VideoNowChoose = 0;
 
-            NeedObjs[0].GetComponent<RawImage>().texture = ReadPiture(PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose]));
+            NeedObjs[0].GetComponent<RawImage>().texture = ReadPicture(PlayerPrefs.GetString("VideoPhotoAlbum" + VideoListData[VideoNowChoose]));
 
         }
     }
@@ -691,7 +691,7 @@ public class ScanManager : MonoBehaviour {
         NeedObjs[15].SetActive(true);  //显示模式
         NeedObjs[16].SetActive(PlayerPrefs.GetInt("Language",0)==0);  //中
         NeedObjs[17].SetActive(PlayerPrefs.GetInt("Language", 0) == 1);  //英
-        IsChinses = PlayerPrefs.GetInt("Language", 0) == 0;
+        IsChinese = PlayerPrefs.GetInt("Language", 0) == 0;
 
         NeedObjs[18].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 0);  //开
         NeedObjs[19].SetActive(PlayerPrefs.GetInt("VoiceSize", 0) == 1);  //关
@@ -699,7 +699,7 @@ public class ScanManager : MonoBehaviour {
 
         if (VolumeOne)
         {
-            if (IsChinses)
+            if (IsChinese)
             {
                 NeedSources[1].volume = 1;
                 NeedSources[2].volume = 0;
@@ -717,13 +717,13 @@ public class ScanManager : MonoBehaviour {
                 NeedSources[i].volume = 0;
             }
 
-            if (IsChinses)
+            if (IsChinese)
             {
-                CantOne = 2;
+                MutedVoice = 2;
             }
             else
             {
-                CantOne = 1;
+                MutedVoice = 1;
             }
         }
     }
@@ -736,7 +736,7 @@ public class ScanManager : MonoBehaviour {
 
         PlayerPrefs.SetInt("Language",0);
 
-        IsChinses = true;
+        IsChinese = true;
 
         if (VolumeOne)
         {
@@ -744,7 +744,7 @@ public class ScanManager : MonoBehaviour {
         }
         else
         {
-            CantOne = 2;
+            MutedVoice = 2;
         }
         NeedSources[2].volume = 0;
 
@@ -764,7 +764,7 @@ public class ScanManager : MonoBehaviour {
         NeedObjs[16].SetActive(false);
         NeedObjs[17].SetActive(true);
 
-        IsChinses = false;
+        IsChinese = false;
 
         PlayerPrefs.SetInt("Language", 1);
 
@@ -775,7 +775,7 @@ public class ScanManager : MonoBehaviour {
         }
         else
         {
-            CantOne = 1;
+            MutedVoice = 1;
         }
 
         StartCoroutine(ENWaitForSeconds());  //开启协程
@@ -793,11 +793,11 @@ public class ScanManager : MonoBehaviour {
         ClickSound();
         NeedObjs[18].SetActive(true);
         NeedObjs[19].SetActive(false);
-        CantOne = IsChinses ? 2 : 1;
+        MutedVoice = IsChinese ? 2 : 1;
 
         for (int i = 0; i < NeedSources.Length; i++)
         {
-            if (i != CantOne)
+            if (i != MutedVoice)
             {
                 NeedSources[i].volume = 1;
             }
@@ -943,7 +943,7 @@ public class ScanManager : MonoBehaviour {
 
     public bool ReadIsChinese()
     {
-        return IsChinses;
+        return IsChinese;
     }
 
     void ShanAShan(GameObject Obj)

@@ -63,9 +63,9 @@ public class ShareRECManager : MonoBehaviour {
     {
         // The cue sound plays on every press, even when recording is unsupported or already
         // running; the spawned object is destroyed after 4 seconds.
-        GameObject NowA = GameObject.Instantiate(Objs[4]);
-        NowA.GetComponent<AudioSource>().Play();
-        Destroy(NowA, 4f);
+        GameObject CueSound = GameObject.Instantiate(Objs[4]);
+        CueSound.GetComponent<AudioSource>().Play();
+        Destroy(CueSound, 4f);
         if (CanShareREC)
         {
            
