@@ -39,8 +39,6 @@ public class ScanManager : MonoBehaviour {
 
     private bool FirstSound=true;
 
-    private int MutedVoice=-1; //0: 面   1  Kana  2 ENglish
-
     private bool VolumeOne=true;  //true 声音开
 
     private bool IsChinese=true;  //true中文
@@ -716,15 +714,6 @@ public class ScanManager : MonoBehaviour {
             {
                 NeedSources[i].volume = 0;
             }
-
-            if (IsChinese)
-            {
-                MutedVoice = 2;
-            }
-            else
-            {
-                MutedVoice = 1;
-            }
         }
     }
 
@@ -741,10 +730,6 @@ public class ScanManager : MonoBehaviour {
         if (VolumeOne)
         {
             NeedSources[1].volume = 1;
-        }
-        else
-        {
-            MutedVoice = 2;
         }
         NeedSources[2].volume = 0;
 
@@ -773,10 +758,6 @@ public class ScanManager : MonoBehaviour {
         {
             NeedSources[2].volume = 1;
         }
-        else
-        {
-            MutedVoice = 1;
-        }
 
         StartCoroutine(ENWaitForSeconds());  //开启协程
     }
@@ -793,11 +774,11 @@ public class ScanManager : MonoBehaviour {
         ClickSound();
         NeedObjs[18].SetActive(true);
         NeedObjs[19].SetActive(false);
-        MutedVoice = IsChinese ? 2 : 1;
+        int mutedVoice = IsChinese ? 2 : 1;
 
         for (int i = 0; i < NeedSources.Length; i++)
         {
-            if (i != MutedVoice)
+            if (i != mutedVoice)
             {
                 NeedSources[i].volume = 1;
             }
